@@ -19,7 +19,7 @@ namespace KBiEvnozoBD
     {
         /// <summary>
         /// Replaced by every Set_Appserver, including the reconnect path; the previous channel is
-        /// not closed here.
+        /// aborted there first.
         /// </summary>
         private IKBiEvnozoWCF com;
         /// <summary>
@@ -565,7 +565,12 @@ namespace KBiEvnozoBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // Every call builds a new channel from these two values.
+            // Every call builds a new channel from these two values; the one it replaces is aborted,
+            // since Close throws on the faulted channel of the reconnect path.
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             com = new KactusDiscovery.ServiceWrapper<IKBiEvnozoWCF>(valueA, valueB).Channel;
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Net;
+using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
@@ -167,9 +168,13 @@ namespace KBiEvnozoBD.Tests
         }
 
         [Fact]
-        public void Dispose_CierraElCanal()
+        public void Set_AppserverCierraElCanalAnteriorYDisposeElActual()
         {
             Ingresar();
+            cliente.Set_Appserver("localhost:" + puerto, "KBiEvnozo");
+            Ingresar();
+            Assert.Equal(1, IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections()
+                .Count(c => c.RemoteEndPoint.Port == puerto && c.State == TcpState.Established));
             cliente.Dispose();
             Assert.Throws<COMException>(() => cliente.Generic(new object[] { 1 }, out datos));
         }
