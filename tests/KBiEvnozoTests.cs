@@ -27,12 +27,18 @@ namespace KBiEvnozoBD.Tests
 
         public KBiEvnozoTests()
         {
-            TcpListener libre = new TcpListener(IPAddress.Loopback, 0);
-            libre.Start();
-            puerto = ((IPEndPoint)libre.LocalEndpoint).Port;
-            libre.Stop();
+            puerto = PuertoLibre();
             host = ServidorKBiEvnozo.Abrir(puerto, "ana", "secreto");
             cliente.Set_Appserver("localhost:" + puerto, "KBiEvnozo");
+        }
+
+        private static int PuertoLibre()
+        {
+            TcpListener libre = new TcpListener(IPAddress.Loopback, 0);
+            libre.Start();
+            int puertoLibre = ((IPEndPoint)libre.LocalEndpoint).Port;
+            libre.Stop();
+            return puertoLibre;
         }
 
         public void Dispose()
@@ -171,12 +177,17 @@ namespace KBiEvnozoBD.Tests
         public void Set_AppserverCierraElCanalAnteriorYDisposeElActual()
         {
             Ingresar();
-            cliente.Set_Appserver("localhost:" + puerto, "KBiEvnozo");
+            // Mono's listener can miss a second connection made just after the first, so the new
+            // channel goes to another server.
+            int otroPuerto = PuertoLibre();
+            ServiceHost otro = ServidorKBiEvnozo.Abrir(otroPuerto, "ana", "secreto");
+            cliente.Set_Appserver("localhost:" + otroPuerto, "KBiEvnozo");
             Ingresar();
-            Assert.Equal(1, IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections()
-                .Count(c => c.RemoteEndPoint.Port == puerto && c.State == TcpState.Established));
+            Assert.DoesNotContain(IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections(),
+                c => c.RemoteEndPoint.Port == puerto && c.State == TcpState.Established);
             cliente.Dispose();
             Assert.Throws<COMException>(() => cliente.Generic(new object[] { 1 }, out datos));
+            otro.Abort();
         }
     }
 
