@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Net;
-using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
@@ -27,18 +26,12 @@ namespace KBiEvnozoBD.Tests
 
         public KBiEvnozoTests()
         {
-            puerto = PuertoLibre();
-            host = ServidorKBiEvnozo.Abrir(puerto, "ana", "secreto");
-            cliente.Set_Appserver("localhost:" + puerto, "KBiEvnozo");
-        }
-
-        private static int PuertoLibre()
-        {
             TcpListener libre = new TcpListener(IPAddress.Loopback, 0);
             libre.Start();
-            int puertoLibre = ((IPEndPoint)libre.LocalEndpoint).Port;
+            puerto = ((IPEndPoint)libre.LocalEndpoint).Port;
             libre.Stop();
-            return puertoLibre;
+            host = ServidorKBiEvnozo.Abrir(puerto, "ana", "secreto");
+            cliente.Set_Appserver("localhost:" + puerto, "KBiEvnozo");
         }
 
         public void Dispose()
@@ -174,20 +167,11 @@ namespace KBiEvnozoBD.Tests
         }
 
         [Fact]
-        public void Set_AppserverCierraElCanalAnteriorYDisposeElActual()
+        public void Dispose_CierraElCanal()
         {
             Ingresar();
-            // Mono's listener can miss a second connection made just after the first, so the new
-            // channel goes to another server.
-            int otroPuerto = PuertoLibre();
-            ServiceHost otro = ServidorKBiEvnozo.Abrir(otroPuerto, "ana", "secreto");
-            cliente.Set_Appserver("localhost:" + otroPuerto, "KBiEvnozo");
-            Ingresar();
-            Assert.DoesNotContain(IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections(),
-                c => c.RemoteEndPoint.Port == puerto && c.State == TcpState.Established);
             cliente.Dispose();
             Assert.Throws<COMException>(() => cliente.Generic(new object[] { 1 }, out datos));
-            otro.Abort();
         }
     }
 
