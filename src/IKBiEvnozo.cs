@@ -13,7 +13,7 @@ namespace KBiEvnozoBD
     [Guid("ADE2668B-87E5-4578-8FEB-FCDC67C62A7C")]
     public interface IKBiEvnozo
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStServicio);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();

@@ -30,10 +30,10 @@ namespace KBiEvnozoBD
         private object g_data_out;
         private string g_Txterror;
         /// <summary>
-        /// Kept with g_valueB so InicializaServer can rebuild the channel with the same arguments.
+        /// Kept with g_servicio so InicializaServer can rebuild the channel with the same arguments.
         /// </summary>
-        private string g_valueA;
-        private string g_valueB;
+        private string g_servidor;
+        private string g_servicio;
 
         /// <summary>
         /// Shown to the user instead of the transport text when a call fails on inactivity or a
@@ -554,24 +554,24 @@ namespace KBiEvnozoBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_servicio);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
             }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStServicio)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_servidor = pStServidor;
+            g_servicio = pStServicio;
             // Every call builds a new channel from these two values; the one it replaces is aborted,
             // since Close throws on the faulted channel of the reconnect path.
             if (com != null)
             {
                 ((IClientChannel)com).Abort();
             }
-            com = new KactusDiscovery.ServiceWrapper<IKBiEvnozoWCF>(valueA, valueB).Channel;
+            com = new KactusDiscovery.ServiceWrapper<IKBiEvnozoWCF>(pStServidor, pStServicio).Channel;
         }
 
         /// <summary>
