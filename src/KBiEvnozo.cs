@@ -21,7 +21,7 @@ namespace KBiEvnozoBD
         /// Replaced by every Set_Appserver, including the reconnect path; the previous channel is
         /// aborted there first.
         /// </summary>
-        private IKBiEvnozoWCF com;
+        private IKBiEvnozoWCF canal;
         /// <summary>
         /// Kept so a reconnect can repeat the last login with the same input; it is stored before
         /// the login call, so it holds the input even when that login fails.
@@ -54,7 +54,7 @@ namespace KBiEvnozoBD
             object result;
             try
             {
-                result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                result = canal.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 // Null is turned into DBNull so a COM caller receives an empty variant rather than
                 // a null reference.
                 if (result == null)
@@ -72,7 +72,7 @@ namespace KBiEvnozoBD
                 // The service is sessionful, so the new channel needs a fresh login before the
                 // call is repeated.
                 InicializaServer();
-                result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                result = canal.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 if (result == null)
                 {
                     return DBNull.Value;
@@ -82,7 +82,7 @@ namespace KBiEvnozoBD
             catch (TimeoutException)
             {
                 InicializaServer();
-                result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                result = canal.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 if (result == null)
                 {
                     return DBNull.Value;
@@ -124,7 +124,7 @@ namespace KBiEvnozoBD
             object result;
             try
             {
-                result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref paramArray, ref OwnerData);
+                result = canal.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref paramArray, ref OwnerData);
                 // Params is cleared on return, so values the service writes back into paramArray
                 // never reach the caller.
                 Params = "";
@@ -137,14 +137,14 @@ namespace KBiEvnozoBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref paramArray, ref OwnerData);
+                result = canal.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref paramArray, ref OwnerData);
                 Params = "";
                 return result;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref paramArray, ref OwnerData);
+                result = canal.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref paramArray, ref OwnerData);
                 Params = "";
                 return result;
             }
@@ -172,7 +172,7 @@ namespace KBiEvnozoBD
             }
             try
             {
-                return com.AS_DataRequest(ProviderName, dataArray);
+                return canal.AS_DataRequest(ProviderName, dataArray);
             }
             catch (FaultException ex)
             {
@@ -183,7 +183,7 @@ namespace KBiEvnozoBD
                 // Only communication errors are retried here; a timeout is reported as an expired
                 // session.
                 InicializaServer();
-                return com.AS_DataRequest(ProviderName, dataArray);
+                return canal.AS_DataRequest(ProviderName, dataArray);
             }
             catch (TimeoutException ex)
             {
@@ -199,7 +199,7 @@ namespace KBiEvnozoBD
         {
             try
             {
-                return com.AS_GetProviderNames();
+                return canal.AS_GetProviderNames();
             }
             catch (FaultException ex)
             {
@@ -208,7 +208,7 @@ namespace KBiEvnozoBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                return com.AS_GetProviderNames();
+                return canal.AS_GetProviderNames();
             }
             catch (TimeoutException ex)
             {
@@ -224,7 +224,7 @@ namespace KBiEvnozoBD
         {
             try
             {
-                return com.AS_GetParams(ProviderName, ref OwnerData);
+                return canal.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (FaultException ex)
             {
@@ -233,7 +233,7 @@ namespace KBiEvnozoBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                return com.AS_GetParams(ProviderName, ref OwnerData);
+                return canal.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (TimeoutException ex)
             {
@@ -249,7 +249,7 @@ namespace KBiEvnozoBD
         {
             try
             {
-                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
+                return canal.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (FaultException ex)
             {
@@ -258,7 +258,7 @@ namespace KBiEvnozoBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
+                return canal.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (TimeoutException ex)
             {
@@ -277,7 +277,7 @@ namespace KBiEvnozoBD
         {
             try
             {
-                com.AS_Execute(ProviderName, CommandText, ref Params, ref OwnerData);
+                canal.AS_Execute(ProviderName, CommandText, ref Params, ref OwnerData);
             }
             catch (FaultException ex)
             {
@@ -311,7 +311,7 @@ namespace KBiEvnozoBD
                 // is rethrown as a COMException.
                 object[] dataIn = (object[])p_data_in;
                 object[] dataOut;
-                int result = com.ProgramLogin(dataIn, out dataOut, out p_txtError);
+                int result = canal.ProgramLogin(dataIn, out dataOut, out p_txtError);
                 p_data_out = dataOut;
                 return result;
             }
@@ -356,7 +356,7 @@ namespace KBiEvnozoBD
             try
             {
                 object[] dataOut;
-                int result = com.Generic(dataIn, out dataOut);
+                int result = canal.Generic(dataIn, out dataOut);
                 pDataOUT = dataOut;
                 return result;
             }
@@ -382,7 +382,7 @@ namespace KBiEvnozoBD
         {
             try
             {
-                return com.BuscarFechaServidor();
+                return canal.BuscarFechaServidor();
             }
             catch (FaultException ex)
             {
@@ -406,7 +406,7 @@ namespace KBiEvnozoBD
         {
             try
             {
-                com.ActualizarSalidas(pStCodProg);
+                canal.ActualizarSalidas(pStCodProg);
             }
             catch (FaultException ex)
             {
@@ -432,7 +432,7 @@ namespace KBiEvnozoBD
             {
                 object[] programs = (object[])pArrPrograma;
                 object[] dataOut;
-                com.BuscarPathProgramaArreglo(programs, pStParams, pStTipUsua, pStCodUsua, out dataOut);
+                canal.BuscarPathProgramaArreglo(programs, pStParams, pStTipUsua, pStCodUsua, out dataOut);
                 pDataOUT = dataOut;
             }
             catch (FaultException ex)
@@ -458,7 +458,7 @@ namespace KBiEvnozoBD
             try
             {
                 object[] dataIn = (object[])pDataIN;
-                int result = com.GenerarRMT(dataIn);
+                int result = canal.GenerarRMT(dataIn);
                 return result;
             }
             catch (FaultException ex)
@@ -484,7 +484,7 @@ namespace KBiEvnozoBD
             try
             {
                 object[] dataIn = (object[])pDataIN;
-                com.AsignaEmpresa(dataIn);
+                canal.AsignaEmpresa(dataIn);
             }
             catch (FaultException ex)
             {
@@ -516,7 +516,7 @@ namespace KBiEvnozoBD
             try
             {
                 dataIn = (object[])pDataIN;
-                result = com.EjecutarSQL(dataIn, out dataOut, out pStError);
+                result = canal.EjecutarSQL(dataIn, out dataOut, out pStError);
                 pDataOUT = dataOut;
                 return result;
             }
@@ -528,7 +528,7 @@ namespace KBiEvnozoBD
             {
                 InicializaServer();
                 dataIn = (object[])pDataIN;
-                result = com.EjecutarSQL(dataIn, out dataOut, out pStError);
+                result = canal.EjecutarSQL(dataIn, out dataOut, out pStError);
                 pDataOUT = dataOut;
                 return result;
             }
@@ -536,7 +536,7 @@ namespace KBiEvnozoBD
             {
                 InicializaServer();
                 dataIn = (object[])pDataIN;
-                result = com.EjecutarSQL(dataIn, out dataOut, out pStError);
+                result = canal.EjecutarSQL(dataIn, out dataOut, out pStError);
                 pDataOUT = dataOut;
                 return result;
             }
@@ -567,11 +567,11 @@ namespace KBiEvnozoBD
             g_servicio = pStServicio;
             // Every call builds a new channel from these two values; the one it replaces is aborted,
             // since Close throws on the faulted channel of the reconnect path.
-            if (com != null)
+            if (canal != null)
             {
-                ((IClientChannel)com).Abort();
+                ((IClientChannel)canal).Abort();
             }
-            com = new KactusDiscovery.ServiceWrapper<IKBiEvnozoWCF>(pStServidor, pStServicio).Channel;
+            canal = new KactusDiscovery.ServiceWrapper<IKBiEvnozoWCF>(pStServidor, pStServicio).Channel;
         }
 
         /// <summary>
@@ -580,11 +580,11 @@ namespace KBiEvnozoBD
         /// </summary>
         public void Dispose()
         {
-            if (com != null)
+            if (canal != null)
             {
                 // This assumes the proxy object also implements IClientChannel, as WCF channel
                 // proxies do.
-                IClientChannel channel = (IClientChannel)com;
+                IClientChannel channel = (IClientChannel)canal;
                 if (channel.State == CommunicationState.Faulted)
                 {
                     channel.Abort();
