@@ -110,9 +110,7 @@ namespace KBiEvnozoBD
                 Params = "";
             }
             object[] paramArray;
-            // The DBNull test never matters once the array test succeeds; any non-array value
-            // falls to the else branch and is wrapped.
-            if (Params is object[] && !(Params is DBNull))
+            if (Params is object[])
             {
                 paramArray = (object[])Params;
             }
@@ -430,9 +428,8 @@ namespace KBiEvnozoBD
         {
             try
             {
-                object[] programs = (object[])pArrPrograma;
                 object[] dataOut;
-                canal.BuscarPathProgramaArreglo(programs, pStParams, pStTipUsua, pStCodUsua, out dataOut);
+                canal.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out dataOut);
                 pDataOUT = dataOut;
             }
             catch (FaultException ex)
@@ -457,9 +454,7 @@ namespace KBiEvnozoBD
         {
             try
             {
-                object[] dataIn = (object[])pDataIN;
-                int result = canal.GenerarRMT(dataIn);
-                return result;
+                return canal.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -483,8 +478,7 @@ namespace KBiEvnozoBD
         {
             try
             {
-                object[] dataIn = (object[])pDataIN;
-                canal.AsignaEmpresa(dataIn);
+                canal.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException ex)
             {
